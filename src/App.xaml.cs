@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CommandServer;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 
 namespace TelsaLin
 {
@@ -176,6 +176,7 @@ namespace TelsaLin
                 iconContext = new TrayIconViewModel();
                 iconContext.Disconnected += new Action(Disconnect);
                 notifyIcon.DataContext = iconContext;
+                notifyIcon.ForceCreate(false);
                 WelcomePopup popup = new WelcomePopup();
                 // The balloon closes on its own after 12000 ms, i.e. 12 seconds.
                 notifyIcon.ShowCustomBalloon(popup, PopupAnimation.Slide, 12000);

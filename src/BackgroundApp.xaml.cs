@@ -199,6 +199,10 @@ namespace TelsaLin
             // Set promo code
             promoCodeBox.Text = UserSettingsUtils.GetPromoCode();
 
+            // Display mode
+            directMode.IsChecked = UserSettingsUtils.GetDirectMode();
+            extendedMode.IsChecked = !directMode.IsChecked;
+
             // Disable save button
             saveBtn.IsEnabled = false;
 
@@ -548,7 +552,7 @@ namespace TelsaLin
             bool sbsMode = sbsBox.IsChecked.Value;
 
             // Get instance ID         
-            ServerSettings settings = new ServerSettings() { InstanceId = UserSettingsUtils.GetIntugameInstanceId(), FullWidth = sbsMode, PromoCode = promoCodeBox.Text, Tracker = UserSettingsUtils.GetTrackerSettings(), Version = Assembly.GetExecutingAssembly().GetName().Version };
+            ServerSettings settings = new ServerSettings() { InstanceId = UserSettingsUtils.GetAlnotixInstanceId(), FullWidth = sbsMode, PromoCode = promoCodeBox.Text, Tracker = UserSettingsUtils.GetTrackerSettings(), Version = Assembly.GetExecutingAssembly().GetName().Version };
             Server.UpdateSettings(settings);
 
             // Distortion            

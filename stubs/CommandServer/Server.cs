@@ -1,0 +1,43 @@
+// Stand-in for the command server that sends the settings to the connected phone. The real
+// server is not here: this one keeps the settings and the connection state, and sends nothing.
+namespace CommandServer
+{
+    public class Server
+    {
+        /// <summary>
+        /// The running server, which UpdateSettings hands new settings to.
+        /// </summary>
+        private static Server running;
+
+        public ServerSettings Settings { get; private set; }
+        public bool IsClientConnected { get; private set; }
+
+        public Server(ServerSettings settings)
+        {
+            Settings = settings;
+            running = this;
+        }
+
+        public void Stop()
+        {
+            IsClientConnected = false;
+            if (running == this)
+            {
+                running = null;
+            }
+        }
+
+        public void ClientConnected(bool connected)
+        {
+            IsClientConnected = connected;
+        }
+
+        public static void UpdateSettings(ServerSettings settings)
+        {
+            if (running != null)
+            {
+                running.Settings = settings;
+            }
+        }
+    }
+}
