@@ -9,18 +9,18 @@ namespace CommandServer
         /// </summary>
         private static Server running;
 
-        public ServerSettings Settings { get; private set; }
-        public bool IsClientConnected { get; private set; }
+        private ServerSettings settings;
+        private bool clientConnected;
 
         public Server(ServerSettings settings)
         {
-            Settings = settings;
+            this.settings = settings;
             running = this;
         }
 
         public void Stop()
         {
-            IsClientConnected = false;
+            clientConnected = false;
             if (running == this)
             {
                 running = null;
@@ -29,14 +29,14 @@ namespace CommandServer
 
         public void ClientConnected(bool connected)
         {
-            IsClientConnected = connected;
+            clientConnected = connected;
         }
 
         public static void UpdateSettings(ServerSettings settings)
         {
             if (running != null)
             {
-                running.Settings = settings;
+                running.settings = settings;
             }
         }
     }
