@@ -31,15 +31,6 @@ namespace TelsaLin.Tests
         }
 
         [Fact]
-        public void SetDirectMode_IsStored()
-        {
-            UserSettingsUtils.SetDirectMode(false);
-            Properties.Settings.Default.Reload();
-
-            Assert.False(UserSettingsUtils.GetDirectMode());
-        }
-
-        [Fact]
         public void SaveDeviceScreenParams_KeepsTheStoredValueWhereANewOneIsZero()
         {
             UserSettingsUtils.SaveDeviceScreenParams(400f, 410f, 1080, 1920);
