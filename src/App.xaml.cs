@@ -159,28 +159,9 @@ namespace TelsaLin
                 // every locale.
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 
-                captureCallback += new ConnectedCallback(Connected);
-                // A return of 0 means failure. The callback is registered before the tray and
-                // server exist, so an early connect would find iconContext and server still null.
-                if (InitServer(captureCallback) == 0)
-                {
-                    MessageBox.Show("GarnoTec encountered an error during initialization\r\n\r\nCheck log-files at <User>/AppData/Local/GarnoTec/Logs\r\n\r\nPlease contact GarnoTec at office@garnotec.example", "Initialization Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                    this.Shutdown();
-                    exitAnotherInstance = true;
-                    return;
-                }
-
-                base.OnStartup(e);
-
-                notifyIcon = (TaskbarIcon)FindResource("TrayIcon");
+                // The tray view model and the server exist before the callback is registered,
+                // since the library may report a connection as soon as InitServer has run.
                 iconContext = new TrayIconViewModel();
-                iconContext.Disconnected += new Action(Disconnect);
-                notifyIcon.DataContext = iconContext;
-                notifyIcon.ForceCreate(false);
-                WelcomePopup popup = new WelcomePopup();
-                // The balloon closes on its own after 12000 ms, i.e. 12 seconds.
-                notifyIcon.ShowCustomBalloon(popup, PopupAnimation.Slide, 12000);
-                
                 ServerSettings settings = new ServerSettings
                 {
                     InstanceId = UserSettingsUtils.GetAlnotixInstanceId(),
@@ -190,6 +171,27 @@ namespace TelsaLin
                     Tracker = UserSettingsUtils.GetTrackerSettings()
                 };
                 server = new Server(settings);
+
+                captureCallback += new ConnectedCallback(Connected);
+                // A return of 0 means failure.
+                if (InitServer(captureCallback) == 0)
+                {
+                    MessageBox.Show("GarnoTec encountered an error during initialization\r\n\r\nCheck log-files at <User>/AppData/Local/GarnoTec/Logs\r\n\r\nPlease contact GarnoTec at office@garnotec.example", "Initialization Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    server.Stop();
+                    this.Shutdown();
+                    exitAnotherInstance = true;
+                    return;
+                }
+
+                base.OnStartup(e);
+
+                notifyIcon = (TaskbarIcon)FindResource("TrayIcon");
+                iconContext.Disconnected += new Action(Disconnect);
+                notifyIcon.DataContext = iconContext;
+                notifyIcon.ForceCreate(false);
+                WelcomePopup popup = new WelcomePopup();
+                // The balloon closes on its own after 12000 ms, i.e. 12 seconds.
+                notifyIcon.ShowCustomBalloon(popup, PopupAnimation.Slide, 12000);
 
                 ChangeQuality((int)TelsaLin.Properties.Settings.Default["quality"]);
                 SetCaptureMonitor((int)TelsaLin.Properties.Settings.Default["selectedMonitor"]);

@@ -574,6 +574,8 @@ namespace TelsaLin
 
                 // If physical device properties are equal 0 try to get from UI
                 CheckGetFromUI(ref deviceX, ref deviceY, ref xdpi, ref ydpi);                    
+                // Stored, as the custom distortion window does, so the next start finds them.
+                UserSettingsUtils.SaveDeviceScreenParams(xdpi, ydpi, deviceX, deviceY);
 
                 // When any value is still zero, SetGeometryCorrectionCoefs is skipped and the
                 // previous coefficients stay in effect.
@@ -608,8 +610,7 @@ namespace TelsaLin
             TelsaLin.Properties.Settings.Default["selectedMonitor"] = monitorsBox.SelectedIndex;
             TelsaLin.Properties.Settings.Default["selectedHeadset"] = selectedHeadset.Type;
             TelsaLin.Properties.Settings.Default["promoCode"] = promoCodeBox.Text;
-            // The "watchVideo" setting is not written here even though the constructor and
-            // watchVideoBox_Checked read it.
+            // The "watchVideo" setting was stored above by SetTrackerSettings.
             TelsaLin.Properties.Settings.Default.Save();
 
             // Disable save button
