@@ -373,7 +373,7 @@ namespace TelsaLin
             }
         }
 
-        private void applyPhoneParamslBtn_Click(object sender, RoutedEventArgs e)
+        private void applyPhoneParamsBtn_Click(object sender, RoutedEventArgs e)
         {
             uint resX;
             uint resY;

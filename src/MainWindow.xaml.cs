@@ -755,9 +755,9 @@ namespace TelsaLin
             TrackerSettings tracker = UserSettingsUtils.GetTrackerSettings();
 
             RadioButton currentRB = (RadioButton)sender;
-            string contollerName = currentRB.Content.ToString();
+            string controllerName = currentRB.Content.ToString();
 
-            int controllerNum = GetControllerNum(contollerName);
+            int controllerNum = GetControllerNum(controllerName);
             if (tracker.Controller != controllerNum)
             {
                 saveBtn.IsEnabled = true;
