@@ -14,7 +14,6 @@ namespace TelsaLin
         {
             float deviceSizeX = GetSizeInMm(deviceX, xdpi);
             float deviceSizeY = GetSizeInMm(deviceY, ydpi);
-            float deviceSizeYForDelta = deviceSizeY;
 
             scaleX = (float)((Math.Tan(ConvertToRadians(fovO)) + Math.Tan(ConvertToRadians(fovI))) * screenToLensD / deviceSizeX);
             scaleY = (float)((Math.Tan(ConvertToRadians(fovT)) + Math.Tan(ConvertToRadians(fovB))) * screenToLensD / deviceSizeY);
@@ -33,8 +32,8 @@ namespace TelsaLin
                 // Offset of the lens centre from screen centre in mm, as a fraction of screen
                 // height. Example: 70 mm screen, 35 mm tray distance gives 0; 30 mm gives 5/70 ≈
                 // 0.071.
-                deltaY = (float)(deviceSizeY / 2.0f) - trayToLensCenterD;
-                deltaY = deltaY / deviceSizeYForDelta;
+                deltaY = deviceSizeY / 2.0f - trayToLensCenterD;
+                deltaY = deltaY / deviceSizeY;
                 if (vAlign == "Bottom")
                 {
                     // Bottom alignment measures from the opposite edge, so the offset points the

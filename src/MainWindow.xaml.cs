@@ -729,7 +729,7 @@ namespace TelsaLin
             RadioButton currentRB = (RadioButton)sender;
             string encoderName = currentRB.Content.ToString();
 
-            int encoderNum = GetEncoderNum(currentRB.Content.ToString());
+            int encoderNum = GetEncoderNum(encoderName);
             if (currentState != encoderNum)
             {
                 saveBtn.IsEnabled = true;
